@@ -1,0 +1,6 @@
+public enum AlienType
+{
+    Astro,
+    Octo,
+    Hulk
+}

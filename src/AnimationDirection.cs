@@ -1,0 +1,5 @@
+public enum AnimationDirection
+{
+    left,
+    right
+}

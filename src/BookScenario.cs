@@ -1,0 +1,7 @@
+public enum BookScenario
+{
+    Water,
+    Space,
+    Loader,
+    Jungle
+}
