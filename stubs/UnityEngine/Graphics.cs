@@ -168,7 +168,6 @@ namespace UnityEngine
         public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : default;
         public void SetMatrix(string name, Matrix4x4 value) => matrices[name] = value;
         public Matrix4x4 GetMatrix(string name) => matrices.TryGetValue(name, out Matrix4x4 m) ? m : Matrix4x4.identity;
-        internal IEnumerable<string> propertyNames => vectors.Keys.Concat(matrices.Keys);
     }
 
     public class Sprite : Object

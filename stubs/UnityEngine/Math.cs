@@ -94,6 +94,7 @@ namespace UnityEngine
                 double ex = Math.Asin(sinX), ey, ez = 0;
                 if (Math.Abs(sinX) > 0.9999)
                 {
+                    ex = Math.Sign(sinX) * Math.PI / 2;
                     ey = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
                 }
                 else
