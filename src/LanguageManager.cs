@@ -38,6 +38,11 @@ public class LanguageManager : MonoBehaviour
         // back to English.
         systemLanguage = Application.systemLanguage;
         SetCurrentRegion();
+        // A choice saved by UpdateLanguageChoice holds over the device's language.
+        if (PlayerPrefs.HasKey("language"))
+        {
+            UpdateLanguageChoice(PlayerPrefs.GetString("language"));
+        }
 	}
 
     public void UpdateLanguageChoice(string languageChoice)

@@ -24,9 +24,9 @@ public class Square : MonoBehaviour
         Center_Card = Card_Track.transform.position;
         // Half extents of the card in world units: mesh size times local scale, halved. A 10-unit
         // plane at scale 0.5 gives 2.5. Width uses the mesh x extent with the x scale; height uses
-        // the mesh z extent with the y scale.
+        // the mesh z extent with the z scale.
         Half_W = Card_Track.GetComponent<MeshFilter>().mesh.bounds.size.x * Card_Track.transform.localScale.x * 0.5f;
-        Half_H = Card_Track.GetComponent<MeshFilter>().mesh.bounds.size.z * Card_Track.transform.localScale.y * 0.5f;
+        Half_H = Card_Track.GetComponent<MeshFilter>().mesh.bounds.size.z * Card_Track.transform.localScale.z * 0.5f;
         // 顶点P0,Pl,P2,P3
         TopLeft_Pl_W = Center_Card + new Vector3(-Half_W, 0, Half_H);
         BottomLeft_Pl_W = Center_Card + new Vector3(-Half_W, 0, -Half_H);

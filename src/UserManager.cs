@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 public class UserManager : MonoBehaviour
 {
@@ -8,6 +10,18 @@ public class UserManager : MonoBehaviour
     public Alien currentAlien;
     public Place currentPlace;
     public List<Alien> aliens = new List<Alien>();
+
+    // The engine's objects inside an Alien lead back to themselves (a GameObject's gameObject is
+    // itself), so their own members are left out: only the app's fields and plain values are saved.
+    static JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new AppMembersResolver() };
+
+    class AppMembersResolver : DefaultContractResolver
+    {
+        protected override List<MemberInfo> GetSerializableMembers(System.Type objectType)
+        {
+            return base.GetSerializableMembers(objectType).FindAll(m => !typeof(Object).IsAssignableFrom(m.DeclaringType) || m.DeclaringType.Assembly == typeof(Alien).Assembly);
+        }
+    }
 
     private void Awake()
     {
@@ -25,7 +39,7 @@ public class UserManager : MonoBehaviour
     public void Save()
     {
         // The whole list is rewritten under Constants.aliens on each save.
-        string _aliens = JsonConvert.SerializeObject(aliens);
+        string _aliens = JsonConvert.SerializeObject(aliens, settings);
         Debug.Log(_aliens);
         PlayerPrefs.SetString(Constants.aliens, _aliens);
     }
@@ -36,7 +50,7 @@ public class UserManager : MonoBehaviour
         if (PlayerPrefs.HasKey(Constants.aliens))
         {
             // Load data for aliens into list.
-            aliens = JsonConvert.DeserializeObject<List<Alien>>(PlayerPrefs.GetString(Constants.aliens));
+            aliens = JsonConvert.DeserializeObject<List<Alien>>(PlayerPrefs.GetString(Constants.aliens), settings);
         }
     }
 }

@@ -139,7 +139,8 @@ public class VelnetixEasyARImageTargetBehaviour : ImageTargetBehaviour
             ViewBookAR.instance.currentAudioSource = model.GetComponent<AudioSource>();
             ViewBookAR.instance.currentAnimator = model.GetComponent<Animator>();
 
-            var pos = ViewBookAR.instance.currentPosition;
+            ViewBookAR.instance.currentPosition = model.transform.localPosition;
+            ViewBookAR.instance.currentRotation = model.transform.localRotation;
             if (thisScenario == BookScenario.Water)
             {
                 ViewBookAR.instance.currentAnimator.SetBool("water", true);

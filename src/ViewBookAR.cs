@@ -110,6 +110,20 @@ public class ViewBookAR : UIView {
 
 		colourManager.Rescan(1f);
 
+		UserManager.instance.currentPlace = new Place(currentPlaceName);
+		UpdateCollected();
+
+	}
+
+	// Ticks the collected items of the current place and labels every item in the current language.
+	void UpdateCollected() {
+
+		foreach (UICollected item in GetComponentsInChildren<UICollected>(true)) {
+			item.isCollected = UserManager.instance.currentPlace.IsCollectableCollected(item.collectableName);
+			item.SetApperance();
+			item.SetLabel(LanguageManager.instance.currentLanguage);
+		}
+
 	}
 
 	public override void Hide() {
@@ -167,6 +181,7 @@ public class ViewBookAR : UIView {
 		// Without a VR camera nothing changes, not even the vrMode flag.
 		if (vrCamera != null) {
 			vrMode = !vrMode;
+			colourManager.vrMode = vrMode;
 			vrCamera.gameObject.SetActive(vrMode);
 
 			// The AR camera reference can be lost across loads, so it is found again by tag before
@@ -215,6 +230,7 @@ public class ViewBookAR : UIView {
 	public void CollectedCollectable(UICollectable collectable) {
 
 		LanguageManager.instance.PlayCollectedSound();
+		UserManager.instance.currentPlace.Collected(collectable.collectableName);
 		// currentFact must be loaded before OverrideLanguage, which reads it without a null check.
 		currentFact = Resources.Load<Fact>(collectable.factPath);
 		OverrideLanguage();
@@ -309,6 +325,8 @@ public class ViewBookAR : UIView {
 	}
 
 	public void OverrideLanguage() {
+
+		UpdateCollected();
 
 		// Text and clip always come from the same language. A language outside these four leaves
 		// both unchanged.

@@ -134,7 +134,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal List<Component> components = new List<Component>();
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         public string tag = "Untagged";
 
         public GameObject(string name) : this(name, true)
