@@ -49,6 +49,7 @@ namespace UnityEngine
             Time.time = 0;
             Resources.cache.Clear();
             RenderTexture.active = null;
+            GL.pixelMatrix = null;
             PlayerPrefs.Load();
         }
 
