@@ -41,8 +41,9 @@ public class App
         return output.ToString().Substring(start);
     }
 
-    /// <summary>The line that `look` prints for the first object of that name, or null.</summary>
-    public string Line(string name) => Do("look").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l == name || l.StartsWith(name + ":"));
+    /// <summary>The line that `look` prints for the first object of that name, or that starts so, or null.</summary>
+    public string Line(string name) => Do("look").Split('\n').Select(l => l.Trim())
+        .FirstOrDefault(l => l == name || l.StartsWith(name + ":") || (name.Contains(':') && l.StartsWith(name)));
 
     public string ToScanner() => Do("click Start", "wait 0.5", "click Scan", "wait 1.5");
 
