@@ -57,11 +57,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format;
-
         public Texture2D(int width, int height, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipChain = true)
         {
-            format = textureFormat;
             Allocate(width, height);
         }
 
@@ -165,9 +162,7 @@ namespace UnityEngine
         internal Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
 
         public void SetVector(string name, Vector4 value) => vectors[name] = value;
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : default;
         public void SetMatrix(string name, Matrix4x4 value) => matrices[name] = value;
-        public Matrix4x4 GetMatrix(string name) => matrices.TryGetValue(name, out Matrix4x4 m) ? m : Matrix4x4.identity;
     }
 
     public class Sprite : Object

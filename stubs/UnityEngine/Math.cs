@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public override string ToString() => "(" + Mathf.F(x) + ", " + Mathf.F(y) + ")";
     }
 
     public struct Vector3

@@ -38,8 +38,6 @@ namespace UnityEngine
             Engine.kept.Add(go.transform.root.gameObject);
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
         /// <summary>
         /// A GameObject is cloned with its whole tree and components; references inside the tree
         /// point at the clones. The clone wakes at once when it is active.
@@ -293,7 +291,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Vector3 TransformPoint(Vector3 point)
@@ -332,8 +329,6 @@ namespace UnityEngine
             get { return localRotation.eulerAngles; }
             set { localRotation = Quaternion.Euler(value); }
         }
-
-        public Vector3 forward => rotation * Vector3.forward;
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public Sprite sprite;
-        public Color color = new Color(1, 1, 1);
 
         /// <summary>There is no layout to size here.</summary>
         public void SetNativeSize()
