@@ -1,5 +1,5 @@
 /// <summary>
-/// When UIMomentaryButton calls its press method. Only whilePressed calls it, every frame while held.
+/// When UIMomentaryButton calls its press method: whilePressed, every frame while held.
 /// </summary>
 public enum CallState
 {

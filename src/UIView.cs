@@ -13,7 +13,7 @@ public class UIView : MonoBehaviour
     protected CanvasGroup canvasGroup;
 
     // The running fade of each popup, stopped when a newer one starts on the same group.
-    static Dictionary<CanvasGroup, Coroutine> popupFades = new Dictionary<CanvasGroup, Coroutine>();
+    Dictionary<CanvasGroup, Coroutine> popupFades = new Dictionary<CanvasGroup, Coroutine>();
 
     public virtual void Awake()
     {
