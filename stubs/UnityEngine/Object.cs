@@ -44,16 +44,7 @@ namespace UnityEngine
         /// </summary>
         public static Object Instantiate(Object original)
         {
-            if (original is Component comp)
-            {
-                GameObject copy = (GameObject)Instantiate(comp.gameObject);
-                return copy.GetComponent(comp.GetType());
-            }
-            if (!(original is GameObject go))
-            {
-                return (Object)original.MemberwiseClone();
-            }
-
+            var go = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(go, map);
             foreach (Object o in map.Values)
