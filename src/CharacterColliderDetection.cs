@@ -33,7 +33,7 @@ public class CharacterColliderDetection : MonoBehaviour
             // and heads back toward the parent.
             Vector3 direction = new Vector3(this.transform.parent.position.x, this.transform.position.y, this.transform.parent.position.z);
             transform.rotation = Quaternion.LookRotation(direction - this.transform.position);
-            this.GetComponentInChildren<VRCamera>().TurnAround();
+            this.GetComponentInChildren<VRCamera>(true).TurnAround();
         }
 
         else if (other.gameObject.tag == "prewall")
@@ -46,7 +46,7 @@ public class CharacterColliderDetection : MonoBehaviour
             ViewBookAR.instance.gameObject.GetComponent<AudioSource>().Play();
             Vector3 direction = new Vector3(this.transform.parent.position.x, this.transform.position.y, this.transform.parent.position.z);
             transform.rotation = Quaternion.LookRotation(direction - this.transform.position);
-            this.GetComponentInChildren<VRCamera>().TurnAround();
+            this.GetComponentInChildren<VRCamera>(true).TurnAround();
         }
     }
 }

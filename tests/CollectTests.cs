@@ -62,6 +62,8 @@ public class CollectTests
     {
         var app = new App();
         app.ToPage("whale");
+        // After a trip to VR and back the explorer's camera is inactive, and still turns around.
+        app.Do("click SwitchMode", "wait 0.5", "click SwitchMode", "wait 0.5");
         foreach (string obstacle in new[] { "Wall", "Rock" })
         {
             app.Do("press RightButton", "wait 0.5", "release RightButton");
