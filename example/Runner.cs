@@ -93,7 +93,7 @@ public class Runner
     /// <summary>The first active object of that name, or of those with a Collider.</summary>
     static GameObject Find(string name, bool collider = false)
     {
-        GameObject found = All().FirstOrDefault(g => g.name == name && (!collider || g.GetComponent<Collider>() != null));
+        GameObject found = Engine.AllObjects(false).FirstOrDefault(g => g.name == name && (!collider || g.GetComponent<Collider>() != null));
         if (found == null)
         {
             Console.WriteLine("nothing called " + name + " on screen");
@@ -101,11 +101,9 @@ public class Runner
         return found;
     }
 
-    static IEnumerable<GameObject> All() => Engine.roots.ToList().SelectMany(r => Engine.Walk(r, false));
-
     static GameObject Explorer()
     {
-        GameObject explorer = All().FirstOrDefault(g => g.GetComponent<CharacterColliderDetection>() != null);
+        GameObject explorer = Engine.AllObjects(false).FirstOrDefault(g => g.GetComponent<CharacterColliderDetection>() != null);
         if (explorer == null)
         {
             Console.WriteLine("no explorer on the page");

@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             frame++;
             Time.time += frameTime;
-            List<MonoBehaviour> all = roots.ToList().SelectMany(r => Walk(r, false)).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> all = AllObjects(false).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour mb in all.Where(m => !m.started))
             {
                 if (Live(mb))
@@ -181,8 +181,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Every object in the loaded scenes, depth first, with or without the inactive ones.</summary>
+        internal static IEnumerable<GameObject> AllObjects(bool includeInactive) => roots.ToList().SelectMany(r => Walk(r, includeInactive));
+
         /// <summary>Every component of that type in the loaded scenes, inactive ones too.</summary>
-        public static List<T> FindAll<T>() => roots.ToList().SelectMany(r => Walk(r, true)).SelectMany(g => g.components.OfType<T>()).ToList();
+        public static List<T> FindAll<T>() => AllObjects(true).SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void Activate(GameObject go)
         {

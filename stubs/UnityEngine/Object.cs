@@ -202,7 +202,7 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.roots.ToList().SelectMany(r => Engine.Walk(r, false)).Where(g => g.tag == tag).ToArray();
+            return Engine.AllObjects(false).Where(g => g.tag == tag).ToArray();
         }
     }
 
