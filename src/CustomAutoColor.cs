@@ -26,6 +26,8 @@ public class CustomAutoColor : MonoBehaviour
     /// clears it.
     /// </summary>
     private bool B_Shot = false;
+    // The last capture, freed when the next one replaces it.
+    private Texture2D Tex_Captured;
     public bool vrMode = false;
     public bool wasScanned = false;
     public GameObject[] corners;
@@ -192,20 +194,26 @@ public class CustomAutoColor : MonoBehaviour
         //First we creating texture
         Texture2D Tex_RenderTexture;
         // If tracking was lost while waiting, no texture is taken and B_Shot stays false, so
-        // Update tries again. The model is still shown below.
+        // Update tries again. The model stays hidden until then.
         if (B_Re == true)
         {
+            Destroy(Tex_Captured);
             Tex_RenderTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             //Filling this texture with pixels
             Tex_RenderTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             Tex_RenderTexture.Apply();
             //Finally converting texture to material for occlusion material
             coloringCustomMaterial.mainTexture = Tex_RenderTexture;
+            Tex_Captured = Tex_RenderTexture;
 
             B_Shot = true;
 
         }
         ViewBookAR.instance.UIScanActive(true);
+        if (B_Shot == false)
+        {
+            yield break;
+        }
         // Enable card model and start searching again
         parentAsset.gameObject.SetActive(true);
         parentAsset.gameObject.transform.parent.gameObject.GetComponent<VelnetixEasyARImageTargetBehaviour>().TargetAllowAccess();

@@ -17,6 +17,8 @@ public class Square : MonoBehaviour
     public GameObject Frame;
     public Texture Te_Tran;
     public Boolean BLrenderIntoTexture = false;
+    // The last capture, freed when the next one replaces it.
+    Texture2D Tex_Captured;
 
     // Start is called before the first frame update
     void Start()
@@ -81,10 +83,12 @@ public class Square : MonoBehaviour
         // ReadPixels must run after the frame has finished rendering, or it reads an incomplete
         // back buffer.
         yield return new WaitForEndOfFrame();
+        Destroy(Tex_Captured);
         Texture2D screenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         screenShot.Apply();
         Earth.GetComponent<Renderer>().material.mainTexture = screenShot;
         Frame.GetComponent<Renderer>().material.mainTexture = screenShot;
+        Tex_Captured = screenShot;
     }
 }

@@ -18,6 +18,10 @@ public class TextureScaler
 
         //Update new texture
         result.ReadPixels(texR, 0, 0, true);
+        result.Apply(true);
+        // Frees the RenderTexture that _gpu_scale left active, so later reads come from the screen.
+        Object.Destroy(RenderTexture.active);
+        RenderTexture.active = null;
         return result;
     }
 
@@ -32,6 +36,8 @@ public class TextureScaler
         tex.Resize(width, height);
         tex.ReadPixels(texR, 0, 0, true);
         tex.Apply(true);
+        Object.Destroy(RenderTexture.active);
+        RenderTexture.active = null;
     }
 
     // ***************

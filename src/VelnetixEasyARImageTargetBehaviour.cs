@@ -55,7 +55,8 @@ public class VelnetixEasyARImageTargetBehaviour : ImageTargetBehaviour
         if (FindTarget)
         {
             // Cleared before the call because OnTargetFound sets FindTarget again. While it stays
-            // set the handler reruns every frame, so found handling must tolerate repeats.
+            // set, until the target is lost, the handler reruns every frame, so found handling must
+            // tolerate repeats.
             FindTarget = false;
             OnTargetFound(this);
         }
@@ -192,6 +193,7 @@ public class VelnetixEasyARImageTargetBehaviour : ImageTargetBehaviour
             }
         }
 
+        FindTarget = false;
         isTracking = false;
     }
 

@@ -133,8 +133,8 @@ public class ViewBookAR : UIView {
 		UserManager.instance.currentPlace = null;
 
 		if (vrMode) {
-			arButtons.SetActive(false);
-			vrButtons.SetActive(true);
+			arButtons.SetActive(true);
+			vrButtons.SetActive(false);
 			vrMode = false;
 		}
 

@@ -49,6 +49,10 @@ public class PageTests
         Assert.Equal("ScanAgain: button", app.Line("ScanAgain"));
         Assert.Null(app.Line("MessagePopup"));
         Assert.NotNull(app.Line("astro(Clone)"));
+
+        // Moved partly out while the capture waits for the end of its frame: no texture, no content.
+        app.Do("click ScanAgain", "look", "show whale 0.5 0", "wait 0.2");
+        Assert.Null(app.Line("Content"));
     }
 
     [Fact]
@@ -62,6 +66,11 @@ public class PageTests
         Assert.False(ViewBookAR.instance.currentTarget.additionalSceneParticles.isPlaying);
         app.Do("show whale", "wait 0.5");
         Assert.Single(app.Do("look").Split('\n'), l => l.Contains("astro(Clone)"));
+
+        // The editor's lose toggle, while the page stays in view: the explorer goes and stays gone.
+        ViewBookAR.instance.currentTarget.LoseTarget = true;
+        app.Do("wait 0.2");
+        Assert.Null(app.Line("astro(Clone)"));
     }
 
     [Fact]
@@ -75,6 +84,7 @@ public class PageTests
         string[] uiEachFrame = Enumerable.Range(0, 6).Select(_ => app.Line("UI")).ToArray();
         Assert.Single(uiEachFrame, l => l == "UI: alpha 0.00");
         Assert.NotSame(first, ViewBookAR.instance.colourManager.coloringCustomMaterial.mainTexture);
+        Assert.True(first == null);
         Assert.NotNull(app.Line("astro(Clone)"));
     }
 
@@ -95,6 +105,9 @@ public class PageTests
         var app = new App();
         app.ToPage("moon");
         app.Do("click ColourSquare");
+        Texture first = ViewBookAR.instance.currentTarget.GetComponentsInChildren<Renderer>().Single(r => r.name == "Earth").material.mainTexture;
+        app.Do("click ColourSquare");
+        Assert.True(first == null);
         string corners = " _Uvpoint1 (-0.50, 0.00, 0.70, 1.00) _Uvpoint2 (-0.50, 0.00, -0.70, 1.00) _Uvpoint3 (0.50, 0.00, 0.70, 1.00) _Uvpoint4 (0.50, 0.00, -0.70, 1.00) _VP ";
         Assert.Contains("materials Earth texture 1080x1920" + corners, app.Line("Earth"));
         Assert.Contains("materials Frame texture 1080x1920" + corners, app.Line("Frame"));
@@ -114,8 +127,10 @@ public class PageTests
         Texture2D wide = TextureScaler.scaled(source, 4, 2);
         Assert.Equal(new[] { red, red, blue, blue, red, red, blue, blue }, wide.GetPixels32());
         Assert.Equal(2, source.width);
+        Assert.Null(RenderTexture.active);
 
         TextureScaler.scale(source, 1, 1);
         Assert.Equal(new[] { blue }, source.GetPixels32());
+        Assert.Null(RenderTexture.active);
     }
 }

@@ -29,8 +29,14 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj) => Engine.toDestroy.Add(obj);
+        /// <summary>Takes effect at the end of the frame; null is ignored, as Unity does.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (!ReferenceEquals(obj, null))
+            {
+                Engine.toDestroy.Add(obj);
+            }
+        }
 
         public static void DontDestroyOnLoad(Object target)
         {
