@@ -199,7 +199,11 @@ public class VelnetixEasyARImageTargetBehaviour : ImageTargetBehaviour
 
     public void TriggerCharacterUpdate()
     {
-        Destroy(model.gameObject);
+        // While the page is only partly in view no model has appeared yet; the capture spawns it.
+        if (model != null)
+        {
+            Destroy(model.gameObject);
+        }
         model = null;
         InstantiateCharacter();
     }

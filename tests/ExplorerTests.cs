@@ -72,6 +72,17 @@ public class ExplorerTests
     }
 
     [Fact]
+    public void SavingBeforeTheExplorerHasAppearedBringsTheNewOneWithTheCapture()
+    {
+        var app = new App();
+        app.ToScanner();
+        string saved = app.Do("show whale 0.5 0", "wait 2.5", "click ExplorerButton", "click ExplorerTypeRight", "click UpdateExplorerDetails");
+        Assert.DoesNotContain("Exception", saved);
+        app.Do("show whale", "wait 0.2");
+        Assert.NotNull(app.Line("octo(Clone)"));
+    }
+
+    [Fact]
     public void BackDropsAChangeSavedInVr()
     {
         var app = InPopup();
