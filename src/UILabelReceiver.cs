@@ -21,8 +21,6 @@ public class UILabelReceiver : MonoBehaviour
 		{
             SetMyLocalizedText();
         }
-
-        Text thisText = GetComponent<Text>();
     }
 
 	private void OnDisable()
