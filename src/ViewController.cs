@@ -52,8 +52,8 @@ public class ViewController : MonoBehaviour {
 		// screen.
 		if(r.width > 1920) {
 
-			double newWidth = (float)r.width * 0.5f;
-			double newHeight = (float)r.height * 0.5f;
+			double newWidth = r.width * 0.5f;
+			double newHeight = r.height * 0.5f;
 
 			Screen.SetResolution((int)newWidth, (int)newHeight, true);
 
